@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MiniWaterPipeLevel : MonoBehaviour
+{
+    public float DBy;
+
+    public float GetDBy()
+    {
+        return DBy;
+    }
+}
