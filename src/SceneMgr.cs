@@ -5,6 +5,11 @@ public class SceneMgr : SingletonNormal<SceneMgr>
 {
     public string SceneName;
 
+    public SceneMgr()
+    {
+        // A finished game goes back to level selection, where the level it opened shows its unlock.
+        MessageCenter.AddMsgListener("PLAY_GAMEOVER_ANIM", msgEntity => LoadNextScene("关卡选择"));
+    }
 
     public void LoadNextScene(string sceneName)
     {

@@ -102,7 +102,7 @@ public class VoiceManager : MonoBehaviour
     /// 延迟播放语音
     /// </summary>
     /// <param name="voiceNames"></param>
-    public void PlayVoices(string[] voiceNames)
+    public void PlayVoices(params string[] voiceNames)
     {
         if (voiceNames == null || voiceNames.Length <= 0)
         {
