@@ -122,6 +122,57 @@ public class MiniPipePenguinTests : World
         Assert.Single(Regex.Matches(Log.ToString(), "警报短"));
     }
 
+    [Fact]
+    public void ShapesPlacedOverThePenguinShelterItFromTheSunlightAndTheNextButtonOpensTheNextLevel()
+    {
+        PlayerPrefs.SetInt("PFLevelIndex", 1);
+        PenguinScene();
+        GameObject first = Shape(1, 0), second = Shape(1, 1);
+        Assert.True(first.activeSelf && !second.activeSelf);
+        Place(new Vector3(0, -3));
+        Assert.Equal(RigidbodyType2D.Kinematic, first.GetComponent<Rigidbody2D>().bodyType);
+        Place(Vector3.zero, -3);
+        Assert.Equal(RigidbodyType2D.Dynamic, first.GetComponent<Rigidbody2D>().bodyType);
+        Assert.True(second.activeSelf && !_pf.SunlightBtn.gameObject.activeSelf);
+        Place(new Vector3(6, 0));
+        Host.Click(_pf.SunlightBtn.gameObject);
+        Host.Run(9);
+        Assert.True(_win.activeSelf && !_fail.activeSelf);
+        Assert.Equal(2, PlayerPrefs.GetInt("PFLevelIndex"));
+
+        Host.Click(_pf._nextBtn.gameObject);
+        Host.Run(.1f);
+        Assert.Equal(2, PlayerPrefs.GetInt("PFLevelBtn2"));
+        Assert.Equal(2, Regex.Matches(Log.ToString(), @"\[scene\] 保护企鹅").Count);
+        Assert.True(_levels[2].activeSelf);
+    }
+
+    [Fact]
+    public void SunlightOnAnUnshelteredPenguinFailsAndAgainReloadsCountingTheFailure()
+    {
+        PenguinScene();
+        Place(new Vector3(6, 0));
+        Place(new Vector3(-6, 0));
+        Host.Click(_pf.SunlightBtn.gameObject);
+        Host.Run(9);
+        Assert.True(_fail.activeSelf && !_win.activeSelf);
+        Assert.Contains("[audio] 企鹅死", Log.ToString());
+        Host.Click(_pf._againBtns[0].gameObject);
+        Host.Run(.1f);
+        Assert.Equal(1, PFMgr.FailCount);
+        Assert.Equal(2, Regex.Matches(Log.ToString(), @"\[scene\] 保护企鹅").Count);
+    }
+
+    [Fact]
+    public void TipsBarCountsRepeatedTypesAndWidensPerDistinctType()
+    {
+        var tips = Tips(null, "箱子", "木板", "炸弹");
+        Set(Add<PFUI>("Canvas"), "_tipsUI", tips).SetTipsType(new[] { "箱子", "箱子", "木板", "木板", "木板" });
+        string Count(string type) => tips.Find(type).GetComponentInChildren<Text>()?.text;
+        Assert.Equal(("2", "3", null), (Count("箱子"), Count("木板"), Count("炸弹")));
+        Assert.Equal(new Vector2(450, 212), ((RectTransform)tips).sizeDelta);
+    }
+
     static Transform Tips(Transform c, params string[] types)
     {
         var tips = Add<Image>("提示栏", c).transform;
@@ -133,4 +184,83 @@ public class MiniPipePenguinTests : World
         }
         return tips;
     }
+
+    void PenguinScene()
+    {
+        Host.AddScene("保护企鹅", () =>
+        {
+            Cam();
+            var c = Obj("Canvas").transform;
+            var ui = _pf = c.gameObject.AddComponent<PFUI>();
+            Button B(string n, Transform p = null) => Add<Button>(n, p ?? c);
+            _win = Obj("胜利", c);
+            _fail = Obj("失败", c);
+            var next = Obj("新形状", c).transform;
+            Obj("箱子", next).SetActive(false);
+            B("关闭", next);
+            var help = Add<Image>("求助", c);
+            help.gameObject.AddComponent<Button>();
+            var helpUI = Obj("求助页", c);
+            Add<Image>("图", helpUI.transform).gameObject.AddComponent<Button>();
+            foreach (var (f, v) in new (string, object)[] {
+                ("_againBtns", new[] { B("再来", _fail.transform) }), ("_nextBtn", B("下一关", _win.transform)), ("_exitBtns", new[] { B("退出") }),
+                ("_menuBtn", B("菜单")), ("_levelBtns", B("关卡").transform), ("_levelUI", new[] { Add<Text>("关数", c) }),
+                ("_levelTipsUI", new[] { Add<Image>("过场", c).transform, Obj("过场字", c).transform }), ("SunlightBtn", B("阳光")),
+                ("_tipsUI", Tips(c, "箱子")), ("_nextShapeUI", next), ("_seekHelpBtn", help.transform), ("_seekHelpUI", helpUI),
+                ("_seekHelpPres", new Sprite[3]), ("_PFtipsUI", Obj("教程")), ("_timeUI", Add<Text>("时间", c)) })
+                Set(ui, f, v);
+            var mask = Obj("遮罩");
+            foreach (var go in new[] { _win, _fail, mask, ui.SunlightBtn.gameObject, (GameObject)Get(ui, "_PFtipsUI") }) go.SetActive(false);
+            var prefabs = Obj("预制").transform;
+            prefabs.gameObject.SetActive(false);
+            var sun = Box("阳光粒子", prefabs, 0, 6, 1, .5f, false);
+            sun.AddComponent<Rigidbody2D>();
+            _levels = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                var l = _levels[i] = Obj("关卡" + i);
+                var penguin = Box("企鹅", l.transform, 0, -3, 2, 1, false);
+                Set(penguin.AddComponent<PFPenguinCtrl>(), "_teXiao", Obj("光", prefabs));
+                Add<UnityArmatureComponent>("DB", penguin.transform);
+                for (int k = 0; k < 2; k++)
+                {
+                    var shape = Body(Box("箱子", l.transform, 0, 3, 4, .5f));
+                    shape.AddComponent<PFPlayAudio>().AudioName = "箱子";
+                    shape.AddComponent<PFShapeCtrl>();
+                    Obj("Point1", shape.transform);
+                    Obj("Point2", shape.transform);
+                    Obj("阻挡", Add<SpriteRenderer>("图片", shape.transform).transform).SetActive(false);
+                    shape.SetActive(false);
+                }
+                l.SetActive(false);
+            }
+            var m = Add<PFMgr>("PFMgr");
+            foreach (var (f, v) in new (string, object)[] {
+                ("_levels", _levels), ("_sunlightPre", sun), ("_mask", mask), ("_failUI", _fail), ("_winUI", _win) })
+                Set(m, f, v);
+            Obj("提示手", null, typeof(SpriteRenderer), typeof(CMTipHand));
+        });
+        SceneManager.LoadScene("保护企鹅");
+        Host.Run(3.5f);
+    }
+
+    static void Drag(Vector3 from, Vector3 to)
+    {
+        Host.Press(Screen(from));
+        Host.Frame();
+        Host.Move(Screen(to));
+        Host.Frame();
+        Host.Release();
+        Host.Run(.5f);
+    }
+
+    // Drags the shape in play (from where it appears) and double-clicks there.
+    static void Place(Vector3 at, float fromY = 3)
+    {
+        Drag(new Vector3(0, fromY), at);
+        Tap(at);
+        Tap(at);
+    }
+
+    GameObject Shape(int level, int k) => _levels[level].transform.GetChild(k + 1).gameObject;
 }
