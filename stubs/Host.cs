@@ -298,6 +298,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray())
                 if (go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
             _scenes[name]();
+            DestroyDue(); // what the new scene's Awake destroyed never starts
         }
     }
 
