@@ -46,12 +46,7 @@ namespace UnityEngine
             Time.deltaTime = FrameLength * Time.timeScale;
             Time.time += Time.deltaTime;
             Mouse();
-            foreach (MonoBehaviour s in scripts.ToArray())
-                if (!s.started && s.isActiveAndEnabled)
-                {
-                    s.started = true;
-                    Call(s, "Start");
-                }
+            StartPending();
             foreach (MonoBehaviour s in scripts.ToArray())
                 if (s.started && s.isActiveAndEnabled) Call(s, "Update");
             if (_mouseTarget != null && Input.held && !Input.down) Send(_mouseTarget, "OnMouseDrag");
@@ -60,9 +55,20 @@ namespace UnityEngine
             foreach (Timer t in timers.ToArray()) t.Tick();
             DG.Tweening.DOTween.Update(Time.deltaTime);
             DragonBones.UnityArmatureComponent.Advance(Time.deltaTime);
+            StartPending(); // what was switched on in this frame starts before its first physics message
             Physics2D.Step(Time.deltaTime);
             DestroyDue();
             LoadScene();
+        }
+
+        static void StartPending()
+        {
+            foreach (MonoBehaviour s in scripts.ToArray())
+                if (!s.started && s.isActiveAndEnabled)
+                {
+                    s.started = true;
+                    Call(s, "Start");
+                }
         }
 
         static void Mouse()
@@ -101,7 +107,8 @@ namespace UnityEngine
         /// <summary>The EventSystem's pointer down, up and click on a UI or world object.</summary>
         public static void Click(GameObject target)
         {
-            if (!target.activeInHierarchy) return;
+            UI.Graphic graphic = target.GetComponent<UI.Graphic>();
+            if (!target.activeInHierarchy || (graphic != null && !graphic.enabled)) return;
             Camera camera = Camera.main;
             PointerEventData data = Pointer(target, camera == null ? Vector3.zero : camera.WorldToScreenPoint(target.transform.position));
             Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));

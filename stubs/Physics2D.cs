@@ -94,11 +94,14 @@ namespace UnityEngine
         static List<Collider2D> Colliders() => Host.objects.Where(g => g.activeInHierarchy)
             .SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
 
+        static bool Overlap(Vector2 amin, Vector2 amax, Vector2 bmin, Vector2 bmax, float slack) =>
+            amin.x < bmax.x + slack && bmin.x < amax.x + slack && amin.y < bmax.y + slack && bmin.y < amax.y + slack;
+
         static bool Overlap(Collider2D a, Collider2D b, float slack)
         {
             a.Box(out Vector2 amin, out Vector2 amax);
             b.Box(out Vector2 bmin, out Vector2 bmax);
-            return amin.x < bmax.x + slack && bmin.x < amax.x + slack && amin.y < bmax.y + slack && bmin.y < amax.y + slack;
+            return Overlap(amin, amax, bmin, bmax, slack);
         }
 
         /// <summary>The collider under a world point, the nearest to the camera first.</summary>
@@ -120,15 +123,22 @@ namespace UnityEngine
             foreach (Rigidbody2D body in Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
                 if (body.bodyType == RigidbodyType2D.Dynamic) Fall(body, dt, colliders);
 
+            var boxes = new (Vector2 min, Vector2 max, Rigidbody2D body)[colliders.Count];
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                colliders[i].Box(out boxes[i].min, out boxes[i].max);
+                boxes[i].body = colliders[i].body;
+            }
             var now = new Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ab = a.body;
-                    if (a.gameObject == b.gameObject || (ab != null && ab == b.body)) continue;
+                    var (amin, amax, ab) = boxes[i];
+                    var (bmin, bmax, bb) = boxes[j];
                     bool trigger = a.isTrigger || b.isTrigger;
-                    if (Overlap(a, b, trigger ? 0 : Touch))
+                    if (a.gameObject == b.gameObject || (ab != null && ab == bb)) continue;
+                    if (Overlap(amin, amax, bmin, bmax, trigger ? 0 : Touch))
                         now[(Math.Min(a.id, b.id), Math.Max(a.id, b.id))] = (a, b, trigger);
                 }
             var before = _pairs;

@@ -12,6 +12,7 @@ public class TitleTests : World
         GameObject anim = null;
         Transform cloud = null;
         Button start = null;
+        GamePlayer player = null;
         Host.AddScene("游戏入口", () =>
         {
             var entrance = Add<GameEntrance>("游戏入口");
@@ -22,6 +23,8 @@ public class TitleTests : World
             Set(entrance, "_startBtn", start);
             Set(entrance, "_clouds", new[] { cloud, Obj("云2").transform });
             Set(entrance, "Anim", anim);
+            player = Add<GamePlayer>("小人");
+            Add<UnityArmatureComponent>("DB", player.transform);
         });
         Host.AddScene("SceneLoading", () =>
             Set(Add<SceneLoadingCtrl>("SceneLoading"), "_bone", Add<UnityArmatureComponent>("Loading")));
@@ -32,6 +35,15 @@ public class TitleTests : World
         Assert.Contains("[audio] BGM3", Log.ToString());
         Assert.True(anim.activeSelf);
         Assert.NotEqual(0, cloud.rotation.eulerAngles.z);
+        Assert.InRange(player.transform.position.x, 400, 600);
+
+        Host.Click(player.gameObject);
+        Host.Run(0.5f);
+        float stopped = player.transform.position.x;
+        Host.Run(0.4f);
+        Assert.Equal(stopped, player.transform.position.x);
+        Host.Run(7);
+        Assert.True(player.transform.localScale.x < 0 && player.transform.position.x < 3400);
 
         Host.Click(start.gameObject);
         Host.Click(start.gameObject);
