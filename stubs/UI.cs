@@ -13,7 +13,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => _listeners.Add(call);
-        public void Invoke()
+        internal void Invoke()
         {
             foreach (UnityAction call in _listeners.ToArray()) call();
         }
