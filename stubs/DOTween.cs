@@ -58,7 +58,6 @@ namespace DG.Tweening
         internal float duration, elapsed;
         internal int loops = 1, loopsDone;
         internal LoopType loopType;
-        internal Ease ease;
 
         internal abstract void Apply(float t);
 
@@ -119,11 +118,8 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
-        {
-            t.ease = ease;
-            return t;
-        }
+        /// <summary>Every tween here is linear, so the ease changes nothing.</summary>
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => t;
 
         /// <summary>-1 loops for ever.</summary>
         public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween

@@ -29,16 +29,6 @@ public class CakePipeTests : World
         return c;
     }
 
-    static void Pull(Vector3 from, Vector3 to)
-    {
-        Host.Press(Screen(from));
-        Host.Frame();
-        Host.Move(Screen(to));
-        Host.Frame();
-        Host.Release();
-        Host.Frame();
-    }
-
     static T Item<T>(string name, Transform parent, GameObject target) where T : ItemCtrlBase
     {
         var item = Obj(name, parent, typeof(T), typeof(ParticleSystem), typeof(UnityArmatureComponent), typeof(SpriteRenderer)).GetComponent<T>();

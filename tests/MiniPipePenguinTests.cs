@@ -244,20 +244,11 @@ public class MiniPipePenguinTests : World
         Host.Run(3.5f);
     }
 
-    static void Drag(Vector3 from, Vector3 to)
-    {
-        Host.Press(Screen(from));
-        Host.Frame();
-        Host.Move(Screen(to));
-        Host.Frame();
-        Host.Release();
-        Host.Run(.5f);
-    }
-
     // Drags the shape in play (from where it appears) and double-clicks there.
     static void Place(Vector3 at, float fromY = 3)
     {
-        Drag(new Vector3(0, fromY), at);
+        Pull(new Vector3(0, fromY), at);
+        Host.Run(.5f);
         Tap(at);
         Tap(at);
     }
