@@ -104,11 +104,12 @@ namespace UnityEngine
         /// <summary>Mouse button 0 goes up in the next frame (or the one after a press not yet seen).</summary>
         public static void Release() => _release = true;
 
-        /// <summary>The EventSystem's pointer down, up and click on a UI or world object.</summary>
+        /// <summary>The EventSystem's pointer down, up and click on a UI or world object; a Graphic that
+        /// is disabled or no raycast target gets none.</summary>
         public static void Click(GameObject target)
         {
             UI.Graphic graphic = target.GetComponent<UI.Graphic>();
-            if (!target.activeInHierarchy || (graphic != null && !graphic.enabled)) return;
+            if (!target.activeInHierarchy || (graphic != null && (!graphic.enabled || !graphic.raycastTarget))) return;
             Camera camera = Camera.main;
             PointerEventData data = Pointer(target, camera == null ? Vector3.zero : camera.WorldToScreenPoint(target.transform.position));
             Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
@@ -272,7 +273,11 @@ namespace UnityEngine
                 if (_mouseTarget == go) _mouseTarget = null;
                 return;
             }
-            var component = (Component)obj;
+            if (!(obj is Component component))
+            {
+                obj.destroyed = true; // an asset made at run time, such as a Sprite
+                return;
+            }
             if (component is Behaviour b && b.awoken)
             {
                 if (b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnDisable");
