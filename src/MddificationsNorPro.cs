@@ -17,6 +17,7 @@ public class MddificationsNorPro : MonoBehaviour
     public float Speed = 5;
     private bool _isFail = true;
     private float _value;
+    private Sprite _proSprite;
     void Awake()
     {
         Instance = this;
@@ -73,9 +74,10 @@ public class MddificationsNorPro : MonoBehaviour
         width = width <= 0 ? 1: width;
         width = width >= img.width ? img.width: width;
         // A new sprite is made each frame from the same texture, so the bar crops from the left
-        // and keeps its original height.
-        Sprite proSprite = Sprite.Create(img, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
-        _img.sprite = proSprite;
+        // and keeps its original height; the one it replaces is destroyed.
+        Destroy(_proSprite);
+        _proSprite = Sprite.Create(img, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
+        _img.sprite = _proSprite;
         _img.SetNativeSize();
         
     }

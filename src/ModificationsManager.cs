@@ -34,6 +34,8 @@ public class ModificationsManager : MonoBehaviour
     private int _errorFontCount = 3;
     public Sprite TianZi;
     private int _index;
+    private IEnumerator _failFont;
+    private IEnumerator _createGem;
 
     public bool IsLevel;
 
@@ -78,6 +80,11 @@ public class ModificationsManager : MonoBehaviour
             _levelIndex = 0;
             _errorFont = 0;
         }
+        // A level resumed past 5, 10 or 15 keeps the bigger grid (24, 28, 32 cells) that Tips
+        // switches to there.
+        int grid = Mathf.Min(_levelIndex / 5, 3);
+        _fontParent[grid].gameObject.SetActive(true);
+        _fontCount = 20 + grid * 4;
         Debug.Log("当前关卡："+(_levelIndex+1));
     }
 
@@ -106,25 +113,6 @@ public class ModificationsManager : MonoBehaviour
         _errorFontCount = 0;
         _levelIndex++;
         _errorFont++;
-        _time = 5;
-        // More wrong characters get more time: 5 seconds normally, 6 for four, 7 for five.
-        if (_errorFont == 4)
-        {
-            _time = 6;
-        }
-        if (_errorFont == 5)
-        {
-            _time = 7;
-        }
-
-        if (IsLevel)
-        {
-            _time = 10;
-        }
-       
-       
-        _ui.SetTime(_time);
-        MddificationsNorPro.Instance.SetMaxPro(_time);
         // At levels 5, 10 and 15 a bigger grid is shown (24, 28, 32 cells), and the
         // wrong-character count goes back to 1.
         switch (_levelIndex)
@@ -145,6 +133,25 @@ public class ModificationsManager : MonoBehaviour
                 _errorFont = 1;
                 break;
         }
+        _time = 5;
+        // More wrong characters get more time: 5 seconds normally, 6 for four, 7 for five.
+        if (_errorFont == 4)
+        {
+            _time = 6;
+        }
+        if (_errorFont == 5)
+        {
+            _time = 7;
+        }
+
+        if (IsLevel)
+        {
+            _time = 10;
+        }
+       
+       
+        _ui.SetTime(_time);
+        MddificationsNorPro.Instance.SetMaxPro(_time);
         
         // Progress is saved only when it goes past the stored level, so replaying earlier levels
         // never lowers it.
@@ -212,7 +219,7 @@ public class ModificationsManager : MonoBehaviour
         {
             Destroy(_tips);
         }
-        StartCoroutine(FailFont());
+        StartCoroutine(_failFont = FailFont());
         
     }
 
@@ -256,7 +263,8 @@ public class ModificationsManager : MonoBehaviour
         if (_errorFontCount >= _badCount)
         {
             VoiceManager.Instance.PlayVoices("找到啦","太棒了");
-           StopCoroutine(FailFont());
+            if (_failFont != null)
+                StopCoroutine(_failFont);
             Debug.Log("胜利 计算分数");
             AudioManager.Instance.PlayEffect("胜利1");
             _ui.SetTime(0);
@@ -276,7 +284,8 @@ public class ModificationsManager : MonoBehaviour
 
     public void Reciprocal()
     {
-        StopCoroutine(CreateGem(_fontCount));
+        if (_createGem != null)
+            StopCoroutine(_createGem);
         //停止生成，清空错误列表
         _istime = false;
         // The wrong-cell list is cleared here so the next level's random pick starts empty.
@@ -303,7 +312,7 @@ public class ModificationsManager : MonoBehaviour
     {
         transform.GetChild(0).gameObject.SetActive(false);
         _istime = true;
-        StartCoroutine(CreateGem(_fontCount));
+        StartCoroutine(_createGem = CreateGem(_fontCount));
     }
 
     IEnumerator CreateGem(int gemCount)

@@ -325,11 +325,10 @@ public class ModificationsUI : MonoBehaviour
 
     public void SetMark(int value)
     {
-        // Checked before adding, so the score can pass 100: 60 + 60 gives 120, and only the next
-        // call sets it to 100.
+        // The score stops at 100.
         if (_mark < 100)
         {
-            _mark += value;
+            _mark = Mathf.Min(_mark + value, 100);
         }
         else
             _mark = 100;

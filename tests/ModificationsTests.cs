@@ -53,6 +53,9 @@ public class ModificationsTests : World
             Assert.Equal(20, Cells(0).Length);
             if (level == 2)
             {
+                Sprite bar = GameObject.Find("条").GetComponent<Image>().sprite;
+                Host.Frame();
+                Assert.True(bar == null); // the time bar's last crop is let go as the next is made
                 Host.Click(Cells(0).First(x => !x.IsBadGem).gameObject);
                 Host.Run(1);
                 Assert.Equal(0, _lives.GetChild(2).GetComponent<Image>().color.a);
@@ -110,11 +113,11 @@ public class ModificationsTests : World
     [Fact]
     public void WrongCellsAreDistinctAndTheGridGrowsAtLevelsFiveTenAndFifteen()
     {
-        foreach (var (level, grid, size, bad) in new[] { (5, 1, 24, 1), (9, 0, 20, 5), (10, 2, 28, 1), (15, 3, 32, 1) })
+        foreach (var (level, grid, size, bad) in new[] { (5, 1, 24, 1), (9, 1, 24, 5), (10, 2, 28, 1), (15, 3, 32, 1) })
         {
             if (level == 10)
             {
-                ClickBad(0);
+                ClickBad(1);
                 Host.Run(1);
                 Host.Click(_next.gameObject);
                 Host.Run(7);
