@@ -40,9 +40,11 @@ public class SubwayIron : MonoBehaviour,IDragHandler
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        // This runs on leaving any collider, not only the banknote.
-        transform.GetComponentInChildren<ParticleSystem>().Stop();
-        Singleton<AudioManager>.Instance.StopEffect("电熨斗");
+        if(collision.tag=="Money")
+        {
+            transform.GetComponentInChildren<ParticleSystem>().Stop();
+            Singleton<AudioManager>.Instance.StopEffect("电熨斗");
+        }
     }
 
     private void OnDestroy()

@@ -93,6 +93,8 @@ public class SubwayTicketCounter : MonoBehaviour, IPointerDownHandler
     private void stcMove(GameObject stc)
     {
         _count++;
+        // A token on its way can't be tapped again.
+        stc.GetComponent<Image>().raycastTarget = false;
         // Moves to world origin, not to the middle of the screen.
         stc.transform.DOMove(new Vector2(0, 0), 1f);  //主卡片移动到0的位置
         stc.transform.DOScale(2f, 1).onComplete = () => 
@@ -101,10 +103,16 @@ public class SubwayTicketCounter : MonoBehaviour, IPointerDownHandler
             stc.SetActive(false);
         };
 
-        // After two taps the dispenser is set back to its static pose.
+        // After two taps the dispenser is set back to its static pose once HideBoth has played.
         if (_count >= 2)
         {
-            _stcDB.animation.Play("Static",0);
+            _stcDB.AddDBEventListener("complete", OnStatic);
         }
+    }
+
+    private void OnStatic(string type, EventObject eventObject)
+    {
+        _stcDB.RemoveDBEventListener("complete", OnStatic);
+        _stcDB.animation.Play("Static",0);
     }
 }

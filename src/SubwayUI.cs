@@ -211,7 +211,7 @@ public class SubwayUI : MonoBehaviour {
 	public void PaperMoney( ) {
 		_paperMoney.DOLocalMoveY(0, 0.5f).onComplete = ( ) => {
 			if( !IsFolding ) {
-				VoiceManager.Instance.PlayVoices("需要投入两张纸币", "拖动纸币到进钞口");
+				VoiceManager.Instance.PlayVoices(_maxMoneyCount == 3 ? "需要投入三张纸币" : "需要投入两张纸币", "拖动纸币到进钞口");
 				CMTipHand.Instance.ModifyPos(_paperMoney.position, _sme.transform.position);
 				SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(1, ( ) => {
 					_tips.SetActive(true);

@@ -211,7 +211,16 @@ public class ClothesSubwayTests : World
         Pay();
         Host.Run(3);
         Assert.All(tokens, t => Assert.True(t.enabled));
-        foreach (var t in tokens) Host.Click(t.gameObject);
+        GameObject counter = tokens[0].transform.parent.gameObject;
+        Host.Click(tokens[0].gameObject);
+        Host.Click(tokens[0].gameObject); // the token already flying away is not taken twice
+        Assert.Equal("HideLeft", Anim(counter));
+        Host.Click(tokens[1].gameObject);
+        Assert.Equal("HideBoth", Anim(counter));
+        Host.Run(1.1f);
+        Assert.Equal("Static", Anim(counter));
+        Host.Click(tokens[2].gameObject);
+        Host.Click(tokens[3].gameObject);
         Host.Run(3.5f);
         Assert.Contains("[scene] 3检票", Log.ToString());
     }
@@ -223,6 +232,7 @@ public class ClothesSubwayTests : World
         Host.Click(map.Find("学校").gameObject);
         Assert.Equal("x 3", count.text);
         Host.Run(4);
+        Assert.Contains("[audio] 需要投入三张纸币", Log.ToString());
         Pay();
         Iron();
         Pay();
