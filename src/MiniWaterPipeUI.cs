@@ -41,10 +41,10 @@ public class MiniWaterPipeUI: MonoBehaviour
 
     private void OnExitBtn()
     {
-        // Exit and retry both reload this same scene, which restarts at the saved level.
-        SceneMgr.Instance.LoadNextScene("水管工人小游戏");
+        SceneMgr.Instance.LoadNextScene("关卡选择");
     }
 
+    // Retry reloads this same scene, which restarts at the saved level.
     private void OnAgainBtn()
     {
         SceneMgr.Instance.LoadNextScene("水管工人小游戏");

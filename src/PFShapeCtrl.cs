@@ -47,14 +47,17 @@ public class PFShapeCtrl : MonoBehaviour
 
     /// <summary>
     /// Turns the block into a solid dynamic body so it falls; the hand tip is hidden only if it was
-    /// shown.
+    /// shown, and otherwise it no longer comes.
     /// </summary>
     public void Whereabouts()
     {
         GetComponent<Collider2D>().isTrigger = false;
         GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
         if (!_isTips)
+        {
+            _isTips = true;
             return;
+        }
         MessageCenter.DispatchMessage("PFOnTipsHand", new MessageEntity(null, false));
     }
 

@@ -32,7 +32,7 @@ public class PFTipsUI : MonoBehaviour
                 Tips1 = true;
                 _index = 1;
                 maxIndex = 4;
-                _tips.DOLocalMoveX(_tips.position.x + 5, 1).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
+                _tips.DOLocalMoveX(_tips.localPosition.x + 5, 1).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
                 SetTipsUI();
                 VoiceManager.Instance.PlayVoices("拖动手指移动箱子");
                 break;
@@ -51,7 +51,7 @@ public class PFTipsUI : MonoBehaviour
                 Tips3 = true;
                 _index = 5;
                 // Runs to the last child, since child 0 is the backdrop turned on in SetTipsUI.
-                maxIndex = transform.childCount - 1;
+                maxIndex = transform.childCount;
                 SetTipsUI();
                 VoiceManager.Instance.PlayVoices("炸弹可以炸开旁边所有的物品");
                 break;

@@ -210,8 +210,7 @@ public class PFUI : MonoBehaviour
         List<string> typeList = new List<string>();
         float posx = 100;
         Image insId = null;
-        // Duplicate types only increase the counter. This relies on duplicates following their
-        // first occurrence, because insId holds the last new type.
+        // Duplicate types only increase their own type's counter.
         for (int i = 0; i < types.Length; i++)
         {
             if (!typeList.Contains(types[i]))
@@ -223,7 +222,7 @@ public class PFUI : MonoBehaviour
             }
             else
             {
-                AddTipsCount(insId.transform, 1);
+                AddTipsCount(_tipsUI.Find(types[i]), 1);
             }
         }
 

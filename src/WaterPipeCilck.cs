@@ -52,10 +52,10 @@ public class WaterPipeCilck : MonoBehaviour {
             WaterPipeManager.Instance.SetTips();
         }
         Singleton<AudioManager>.Instance.PlayEffect("甩1");
-        // Steps run 0, 90, 180, 270, 360, then 360 + 90 = 450 > 360 resets to 0.
+        // Steps run 0, 90, 180, 270, then 270 + 90 = 360 is the same turn as 0 and resets to it.
         _angle += 90;
      
-        if (_angle> 360)
+        if (_angle>= 360)
         {
             _angle= 0f;
         }

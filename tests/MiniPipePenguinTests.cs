@@ -47,6 +47,9 @@ public class MiniPipePenguinTests : World
 
     void PipeScene()
     {
+        Host.AddScene("SceneLoading", () =>
+            Set(Add<SceneLoadingCtrl>("SceneLoading"), "_bone", Add<UnityArmatureComponent>("Loading")));
+        Host.AddScene("关卡选择", () => { });
         Host.AddScene("水管工人小游戏", () =>
         {
             Cam();
@@ -87,9 +90,6 @@ public class MiniPipePenguinTests : World
     public void TurningThePipeThatJoinsOutletToInletWinsAndSavesTheNextLevelAndTheTenthLeavesForLevelSelection()
     {
         PipeScene();
-        Host.AddScene("SceneLoading", () =>
-            Set(Add<SceneLoadingCtrl>("SceneLoading"), "_bone", Add<UnityArmatureComponent>("Loading")));
-        Host.AddScene("关卡选择", () => { });
         PlayerPrefs.SetInt("MiniWaterPipeLevel", 8);
         SceneManager.LoadScene("水管工人小游戏");
         Host.Run(1);
@@ -109,7 +109,7 @@ public class MiniPipePenguinTests : World
     }
 
     [Fact]
-    public void ClockShowsALeadingZeroBelowTenSecondsAndTimeOutShowsTheAgainPanelOnce()
+    public void ClockShowsALeadingZeroBelowTenSecondsAndTimeOutShowsTheAgainPanelOnceWhoseExitLeaves()
     {
         PipeScene();
         SceneManager.LoadScene("水管工人小游戏");
@@ -120,6 +120,9 @@ public class MiniPipePenguinTests : World
         Assert.Equal("0.0", _clock.text);
         Assert.Equal(100, _again.transform.localPosition.y, 2);
         Assert.Single(Regex.Matches(Log.ToString(), "警报短"));
+        Host.Click(GameObject.Find("退出"));
+        Host.Run(5);
+        Assert.Contains("[scene] 关卡选择", Log.ToString());
     }
 
     [Fact]
@@ -134,7 +137,9 @@ public class MiniPipePenguinTests : World
         Place(Vector3.zero, -3);
         Assert.Equal(RigidbodyType2D.Dynamic, first.GetComponent<Rigidbody2D>().bodyType);
         Assert.True(second.activeSelf && !_pf.SunlightBtn.gameObject.activeSelf);
+        Host.Run(8.5f); // the first shape came 10 s ago, but it is down: no tip hand for it
         Place(new Vector3(6, 0));
+        Assert.DoesNotContain("播放提示手", Log.ToString());
         Host.Click(_pf.SunlightBtn.gameObject);
         Host.Run(9);
         Assert.True(_win.activeSelf && !_fail.activeSelf);
@@ -171,6 +176,22 @@ public class MiniPipePenguinTests : World
         string Count(string type) => tips.Find(type).GetComponentInChildren<Text>()?.text;
         Assert.Equal(("2", "3", null), (Count("箱子"), Count("木板"), Count("炸弹")));
         Assert.Equal(new Vector2(450, 212), ((RectTransform)tips).sizeDelta);
+    }
+
+    [Fact]
+    public void TheLevelNineTutorialShowsItsLastPageBeforeItCloses()
+    {
+        Add<VoiceManager>("VoiceManager");
+        PlayerPrefs.SetInt("PFLevelIndex", 9);
+        var tutorial = Add<PFTipsUI>("教程");
+        for (int i = 0; i < 7; i++) Obj("页" + i, tutorial.transform).SetActive(false);
+        Set(tutorial, "_tips", Obj("手").transform);
+        Set(tutorial, "_playerTips", Obj("玩家提示"));
+        Host.Frame();
+        Tap(Vector3.zero);
+        Assert.True(tutorial.transform.GetChild(6).gameObject.activeSelf);
+        Tap(Vector3.zero);
+        Assert.False(tutorial.gameObject.activeSelf);
     }
 
     static Transform Tips(Transform c, params string[] types)
