@@ -94,7 +94,7 @@ public class CMGarnishGun : ItemCtrlBase {
 		else {
 			_ps.Stop();
 
-			transform.DOLocalMove(_originPos, 0.5f).onComplete = ( ) => {
+			transform.DOMove(_originPos, 0.5f).onComplete = ( ) => {
 				IsFail = false;
 			};
 

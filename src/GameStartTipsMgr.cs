@@ -90,8 +90,9 @@ public class GameStartTipsMgr : MonoBehaviour
     void OnItemShow()
     {
         _index++;
-        // Circles start after the second-to-last punch: with 3 items, when _index reaches 2.
-        if (_index >= _items.Length-1)
+        // Circles start once, after the second-to-last punch: with 3 items, when _index reaches 2
+        // (with a single item, after its punch).
+        if (_index == Mathf.Max(_items.Length-1, 1))
         {
             StartCoroutine(SetScoreCircle());
         }

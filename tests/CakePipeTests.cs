@@ -92,10 +92,12 @@ public class CakePipeTests : World
         }
         Tap(_stirrer.transform.position);
         Host.Run(7);
+        Vector3 gunHome = _gun.transform.position;
         for (int i = 0; i < 4; i++)
         {
             Pull(_gun.transform.position, _grinder.transform.GetChild(i).position);
             Host.Run(2.6f);
+            if (i == 0) Assert.Equal(gunHome, _gun.transform.position); // back under its moved parent
         }
         Pull(_grinder.transform.position, _fry.transform.position);
         Host.Run(2.5f);

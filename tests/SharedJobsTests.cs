@@ -260,12 +260,12 @@ public class SharedJobsTests : World
     }
 
     [Fact]
-    public void TheBakerCatsBodySlotTakesTheTeacherCatsBody()
+    public void TheBakerCatsBodyAndRightArmSlotsTakeTheTeacherCatsBodyAndSleeve()
     {
         var cat = Add<UnityArmatureComponent>("猫");
         Set(Add<test>("test"), "_DB", cat);
         Host.Frame();
         Assert.Equal("老师猫身体", cat.armature.GetSlot("烘焙师猫身体").display);
-        Assert.Null(cat.armature.GetSlot("老师右手袖").display);
+        Assert.Equal("老师右手袖", cat.armature.GetSlot("烘焙师猫右手臂").display);
     }
 }
