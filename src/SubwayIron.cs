@@ -13,8 +13,8 @@ public class SubwayIron : MonoBehaviour,IDragHandler
     public void OnDrag(PointerEventData eventData)
     {
         // Casting to Vector2 drops z, so the iron ends up at z = 0.
-        Vector2 wolrdPos=Camera.main.ScreenToWorldPoint(eventData.position);
-        transform.position=wolrdPos;
+        Vector2 worldPos=Camera.main.ScreenToWorldPoint(eventData.position);
+        transform.position=worldPos;
     }
 
     private void OnTriggerEnter2D(Collider2D collision)

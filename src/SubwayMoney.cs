@@ -22,7 +22,7 @@ public class SubwayMoney : MonoBehaviour,IDragHandler
 
     private int _moneyindex;  //钱变化
 
-    private float _process;  //计时
+    private float _progress;  //计时
 
     private bool _isMove=true;  //是否可以拖动的判错
 
@@ -32,8 +32,8 @@ public class SubwayMoney : MonoBehaviour,IDragHandler
         {
             return;  //禁止拖动
         }
-        Vector2 wolrdPos=Camera.main.ScreenToWorldPoint(eventData.position);
-        transform.position=wolrdPos;
+        Vector2 worldPos=Camera.main.ScreenToWorldPoint(eventData.position);
+        transform.position=worldPos;
     }
 
     private void Start()
@@ -89,11 +89,11 @@ public class SubwayMoney : MonoBehaviour,IDragHandler
     public void OnPointerDown()
     {
         // Each step needs about one second of total overlap; four steps take about 4 s.
-        _process+=Time.deltaTime;
+        _progress+=Time.deltaTime;
 
-        if(_process>=1)
+        if(_progress>=1)
         {
-            _process=0;
+            _progress=0;
             _moneyindex++;
             // After step index 3 completes, ironing ends and dragging is unlocked.
             if(_moneyindex>=4)
@@ -114,7 +114,7 @@ public class SubwayMoney : MonoBehaviour,IDragHandler
 
         // Shows the current step's animation at a frame equal to the fraction done, for example
         // 0.5 shows its halfway point.
-        _moneyDB.animation.GotoAndStopByProgress("Step"+_moneyindex,_process);  //进度条
+        _moneyDB.animation.GotoAndStopByProgress("Step"+_moneyindex,_progress);  //进度条
     }
 
     private void OnTriggerEnter2D(Collider2D collision)
