@@ -39,8 +39,8 @@ public class CMGrindingApparatus : ItemCtrlBase {
 				var trans = transform.GetChild(i);
 				// Each piece falls to a random Y between -1.2 and -0.4, taking as many seconds as
 				// its distance, e.g. -0.8 gives 0.8 seconds.
-				float rang = Random.Range(-0.4f, -1.2f);
-				trans.DOMoveY(rang, -rang).onComplete = ( ) => {
+				float endY = Random.Range(-0.4f, -1.2f);
+				trans.DOMoveY(endY, -endY).onComplete = ( ) => {
 					trans.GetComponentInChildren<MeshRenderer>().material.DOFade(0, 0.5f);
 				};
 			}

@@ -5,9 +5,9 @@ public class Candy : MonoBehaviour
     private void Start()
     {
         transform.rotation = Quaternion.Euler(0, 0, Random.Range(0, 360));
-        // Random.Range with ints excludes the max, so ran is 1 to 9: the doughnut contact on which
-        // this candy sticks.
-        ran = Random.Range(1,10);
+        // Random.Range with ints excludes the max, so _stickContact is 1 to 9: the doughnut contact
+        // on which this candy sticks.
+        _stickContact = Random.Range(1,10);
     }
     private void Update()
     {
@@ -16,14 +16,14 @@ public class Candy : MonoBehaviour
             Destroy(gameObject);
         }
     }
-    private int ran;
-    private int ran1;
+    private int _stickContact;
+    private int _contactCount;
     private void OnTriggerEnter2D(Collider2D collision)
     {
         if(collision.tag=="Doughnut")
         {
-            ran1++;
-            if(ran1==ran)
+            _contactCount++;
+            if(_contactCount==_stickContact)
             {
                 // Sticking stops the fall and reparents the candy to the trigger's grandparent so
                 // it follows the doughnut.

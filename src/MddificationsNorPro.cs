@@ -16,7 +16,7 @@ public class MddificationsNorPro : MonoBehaviour
     private bool _isStart = false;
     public float Speed = 5;
     private bool _isFail = true;
-    private float _value;
+    private float _nextMark;
     private Sprite _proSprite;
     void Awake()
     {
@@ -45,9 +45,9 @@ public class MddificationsNorPro : MonoBehaviour
                 if (!_isFail)
                 {
                     //排除错误的情况后，进度条越小越多
-                    if ((_curProgress / MaxProgress) * 100 < _value)
+                    if ((_curProgress / MaxProgress) * 100 < _nextMark)
                     {
-                        _value -= 10;
+                        _nextMark -= 10;
                         ModificationsManager.Instance.AddMark();
                     }
                 }
@@ -66,17 +66,17 @@ public class MddificationsNorPro : MonoBehaviour
 
     private void ResetTexture()
     {
-        Texture2D img = _img.sprite.texture;
-        float width =( img.width * _curProgress)/MaxProgress;
-        float height = img.height;
+        Texture2D texture = _img.sprite.texture;
+        float width =( texture.width * _curProgress)/MaxProgress;
+        float height = texture.height;
         // The crop is held between 1 pixel and the texture width, because a zero-width rectangle
         // can't be made into a sprite.
         width = width <= 0 ? 1: width;
-        width = width >= img.width ? img.width: width;
+        width = width >= texture.width ? texture.width: width;
         // A new sprite is made each frame from the same texture, so the bar crops from the left
         // and keeps its original height; the one it replaces is destroyed.
         Destroy(_proSprite);
-        _proSprite = Sprite.Create(img, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
+        _proSprite = Sprite.Create(texture, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
         _img.sprite = _proSprite;
         _img.SetNativeSize();
         
@@ -106,7 +106,7 @@ public class MddificationsNorPro : MonoBehaviour
         _isStart = b;
         _isFail = !b;
         // The first score mark sits 10 percent below the bar's current fill.
-        _value = _curProgress / MaxProgress * 100 - 10;
+        _nextMark = _curProgress / MaxProgress * 100 - 10;
     }
 
     

@@ -25,9 +25,9 @@ public class ModificationsManager : MonoBehaviour
     [SerializeField] GameObject _teXiao;
     [SerializeField] string[] _fonts = new string[2];
     private int _fontCount = 20;
-    private int _x = 1;
-    private int _ranA;  
-    private int _ranB;
+    private int _shakeDirection = 1;
+    private int _badFontIndex;  
+    private int _goodFontIndex;
     private bool _isFail = true;
     [SerializeField] Sprite _redCircle;
     private bool _istime;
@@ -91,8 +91,8 @@ public class ModificationsManager : MonoBehaviour
     public void Chance(bool b)
     {
         // The shake direction flips on every call, so shakes alternate diagonal direction.
-        _x *= -1;
-        _ui.transform.GetChild(0).DOPunchPosition(new Vector3(_x *10,_x*10,0),0.5f,10,1).onComplete = () =>
+        _shakeDirection *= -1;
+        _ui.transform.GetChild(0).DOPunchPosition(new Vector3(_shakeDirection *10,_shakeDirection*10,0),0.5f,10,1).onComplete = () =>
         {
             _ui.transform.GetChild(0).DOLocalMove(Vector3.zero,0.2f);
         };
@@ -193,10 +193,10 @@ public class ModificationsManager : MonoBehaviour
             // other for the correct ones.
             do
             {
-                _ranA = UnityEngine.Random.Range(0, 2);
-                _ranB = UnityEngine.Random.Range(0, 2);
-            } while (_ranA == _ranB);
-            _ui.Tips(Resources.Load<Sprite>(_fonts[_ranA]+_levelIndex),_errorFont);
+                _badFontIndex = UnityEngine.Random.Range(0, 2);
+                _goodFontIndex = UnityEngine.Random.Range(0, 2);
+            } while (_badFontIndex == _goodFontIndex);
+            _ui.Tips(Resources.Load<Sprite>(_fonts[_badFontIndex]+_levelIndex),_errorFont);
             
         }
         
@@ -360,7 +360,7 @@ public class ModificationsManager : MonoBehaviour
             }
             if( _isBad ){
                 _isBad = false;
-                gemTrans.GetComponent<Image>().sprite = Resources.Load<Sprite>(_fonts[_ranA]+_levelIndex);
+                gemTrans.GetComponent<Image>().sprite = Resources.Load<Sprite>(_fonts[_badFontIndex]+_levelIndex);
                 _curItem.GetComponent<ModificationsCharacters>().IsBadGem = true;
                 // On level 1 the hint hand is attached to the wrong character and that cell is
                 // tinted green; on other levels the hand is destroyed.
@@ -377,7 +377,7 @@ public class ModificationsManager : MonoBehaviour
                 }
                 
             }else{
-                gemTrans.GetComponent<Image>().sprite = Resources.Load<Sprite>(_fonts[_ranB]+_levelIndex);
+                gemTrans.GetComponent<Image>().sprite = Resources.Load<Sprite>(_fonts[_goodFontIndex]+_levelIndex);
             }
             _curItem.GetComponent<Image>().DOFade(1,0.2f);
             gemTrans.GetComponent<Image>().DOFade(1,0.2f);
@@ -408,10 +408,10 @@ public class ModificationsManager : MonoBehaviour
         {
             // Picks distinct cells from 1 to maxCount; this only finishes when count is no more
             // than maxCount and the list started empty.
-            int ran = UnityEngine.Random.Range(1, maxCount+1);
-            if (!_numList.Contains(ran))
+            int cell = UnityEngine.Random.Range(1, maxCount+1);
+            if (!_numList.Contains(cell))
             {
-                _numList.Add(ran);
+                _numList.Add(cell);
             }
         } while (_numList.Count < count);
     }

@@ -34,8 +34,8 @@ public class PFPenguinCtrl : MonoBehaviour
         if (_isFail)
             return;
         transform.rotation = Quaternion.Euler(Vector3.zero);
-        string str = (string)msgEntity.Value[0];
-        _penguinDB.animation.Play(str);
+        string animationName = (string)msgEntity.Value[0];
+        _penguinDB.animation.Play(animationName);
     }
 
     /// <summary>

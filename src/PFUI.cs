@@ -209,16 +209,16 @@ public class PFUI : MonoBehaviour
         _tipsUI.transform.DOLocalMoveY(400, 1).SetEase(Ease.InOutBack);
         List<string> typeList = new List<string>();
         float posx = 100;
-        Image insId = null;
+        Image icon = null;
         // Duplicate types only increase their own type's counter.
         for (int i = 0; i < types.Length; i++)
         {
             if (!typeList.Contains(types[i]))
             {
                 typeList.Add(types[i]);
-                insId = _tipsUI.Find(types[i]).GetComponent<Image>();
-                insId.transform.GetChild(0).gameObject.SetActive(true);               
-                AddTipsCount(insId.transform, 1);
+                icon = _tipsUI.Find(types[i]).GetComponent<Image>();
+                icon.transform.GetChild(0).gameObject.SetActive(true);               
+                AddTipsCount(icon.transform, 1);
             }
             else
             {
@@ -232,13 +232,13 @@ public class PFUI : MonoBehaviour
 
         for (int i = 0; i < typeList.Count; i++)
         {
-            insId = _tipsUI.Find(typeList[i]).GetComponent<Image>();
+            icon = _tipsUI.Find(typeList[i]).GetComponent<Image>();
             // Lays out icons left to right from x = 100 with a 20 gap, centring each by half its
             // width.
-            posx += insId.GetComponent<RectTransform>().rect.width / 2;
-            insId.DOFade(0.5f, 0.5f);
-            insId.GetComponent<RectTransform>().anchoredPosition = new Vector2(posx, 20);
-            posx += 20 + insId.GetComponent<RectTransform>().rect.width / 2;
+            posx += icon.GetComponent<RectTransform>().rect.width / 2;
+            icon.DOFade(0.5f, 0.5f);
+            icon.GetComponent<RectTransform>().anchoredPosition = new Vector2(posx, 20);
+            posx += 20 + icon.GetComponent<RectTransform>().rect.width / 2;
         }
     }
 

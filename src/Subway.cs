@@ -18,7 +18,7 @@ public class Subway : MonoBehaviour
 
     [SerializeField]private Image _isChinese;  //中英文判断
 
-    private int _ran;  //随机数
+    private int _playerIndex;  //随机数
     private void Start()
     {
         _isChinese.sprite=LanguageLocalization.GetSprite(_isChinese.name);
@@ -27,11 +27,11 @@ public class Subway : MonoBehaviour
         _bg = transform.Find("背景");
 
         // Range(0,3) gives 0, 1 or 2, so _player needs at least three entries.
-        _ran = Random.Range(0,3);  //随机一个玩家
+        _playerIndex = Random.Range(0,3);  //随机一个玩家
 
         // The job name is stored in a static so later scenes (check-in) can pick the same
         // character index.
-        switch(_ran)
+        switch(_playerIndex)
         {
             case 0:
                 SubwayUI.OccupationName = "蛋糕";
@@ -56,9 +56,9 @@ public class Subway : MonoBehaviour
         MessageCenter.RemoveMsgListener("OnSubway",OnSubway);
 
         VoiceManager.Instance.PlayVoices("让我们体验一下买地铁票吧");
-        _player[_ran].SetActive(true);
+        _player[_playerIndex].SetActive(true);
 
-        _playerDB=_player[_ran].GetComponentInChildren<UnityArmatureComponent>();
+        _playerDB=_player[_playerIndex].GetComponentInChildren<UnityArmatureComponent>();
         _playerDB.animation.Play("Idle",0);  //玩家待机
 
         SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(.5f,()=> 

@@ -196,12 +196,12 @@ public class SubwayUI : MonoBehaviour {
 			_sme.EndDB();
 			_paperMoney.gameObject.SetActive(false);
 			_paperMoney.GetComponent<SubwayMoney>().DesIron();
-			var ac = VoiceManager.Instance.PlayVoices("点击地铁票收好地铁票");
+			var clip = VoiceManager.Instance.PlayVoices("点击地铁票收好地铁票");
 
 			_stc[0].PlayDropToken();
 			// The coin drop waits for the ticket voice plus 2 seconds so the two prompts do not
 			// overlap.
-			SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(ac.length + 2, ( ) => {
+			SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(clip.length + 2, ( ) => {
 				_stc[1].PlayDropToken();
 				VoiceManager.Instance.PlayVoices("点击硬币收好硬币");
 			});

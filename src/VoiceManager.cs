@@ -127,14 +127,14 @@ public class VoiceManager : MonoBehaviour
             _voiceSource.clip = _voiceDictionary[voiceNames[_index]];
             _voiceSource.Play();
             IsFinishEffect = false;
-            StartCoroutine(DelayCallBack1(_voiceSource.clip.length, voiceNames));
+            StartCoroutine(DelayCallBack(_voiceSource.clip.length, voiceNames));
         }
     }
     /// <summary>
     /// Waits the clip's length, then plays the next name. For example, clips of 2 s and 3 s finish
     /// the chain after about 5 s.
     /// </summary>
-    IEnumerator DelayCallBack1(float time, string[] voiceNames)
+    IEnumerator DelayCallBack(float time, string[] voiceNames)
     {
         yield return new WaitForSeconds(time);
         _index++;

@@ -254,9 +254,9 @@ public class WorkClothes : MonoBehaviour
         _cookBtn.transform.parent.GetComponent<Image>().DOFade(0,2f).onComplete=
             () => { _cookBtn.transform.parent.gameObject.SetActive(false); };
 
-        int ran=Random.Range(0,_playerClothesPre.Length);
+        int index=Random.Range(0,_playerClothesPre.Length);
         // The chosen job does not affect which prefab appears.
-        _playerClothes=Instantiate(_playerClothesPre[ran]);
+        _playerClothes=Instantiate(_playerClothesPre[index]);
         
         // Needs a child object named "玩家"; Find returns null otherwise.
         _playerClothes.transform.SetParent(transform.Find("玩家"));
