@@ -32,14 +32,15 @@ public class DoughnutManager : MonoBehaviour
     }
 
     //播放刷子动画
-    public void PlayBrushAnim(string name)
+    public void PlayBrushAnim(string colorName)
     {
         _brushAnim.Play("刷子");
-        // Waits 0.6 s into the brush animation; name must match a child of the doughnut prefab.
+        // Waits 0.6 s into the brush animation; colorName must match a child of the doughnut
+        // prefab.
         SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(0.6f, () =>
         {
             //将所需要的颜色现实
-            _doughnut.transform.Find(name).GetComponent<SpriteRenderer>().DOFade(1, 2f).onComplete = () =>
+            _doughnut.transform.Find(colorName).GetComponent<SpriteRenderer>().DOFade(1, 2f).onComplete = () =>
               {
                   _doughnutUI.SetDecorate();
               };

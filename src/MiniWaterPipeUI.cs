@@ -32,7 +32,7 @@ public class MiniWaterPipeUI: MonoBehaviour
         // This listener stays attached, so each finished level-badge animation fades the labels
         // in, holds them four seconds, fades them out and replays the badge, looping for the whole
         // scene.
-        _levelDB.AddDBEventListener(EventObject.COMPLETE, SetLevelUI);
+        _levelDB.AddDBEventListener(EventObject.COMPLETE, ShowLevelUI);
         _againBtn.onClick.AddListener(OnAgainBtn);
         _exitBtn.onClick.AddListener(OnExitBtn);
         SetlevelUI();
@@ -51,7 +51,7 @@ public class MiniWaterPipeUI: MonoBehaviour
     }
 
 
-    private void SetLevelUI(string type, EventObject eventObject)
+    private void ShowLevelUI(string type, EventObject eventObject)
     {
         _levelUI[1].DOFade(1,0.5f);
         _levelUI[0].DOFade(1,0.5f).onComplete = () =>

@@ -30,7 +30,7 @@ public class ModificationsManager : MonoBehaviour
     private int _goodFontIndex;
     private bool _isFail = true;
     [SerializeField] Sprite _redCircle;
-    private bool _istime;
+    private bool _isCreating;
     private int _errorFontCount = 3;
     public Sprite TianZi;
     private int _index;
@@ -287,17 +287,17 @@ public class ModificationsManager : MonoBehaviour
         if (_createGem != null)
             StopCoroutine(_createGem);
         //停止生成，清空错误列表
-        _istime = false;
+        _isCreating = false;
         // The wrong-cell list is cleared here so the next level's random pick starts empty.
         _numList.Clear();
         for (int i = 0; i < _fontList.Count; i++)
         {
-            var _graphic = _fontList[i].GetComponent<Image>();
-            _graphic.DOFade(0, 0.5f);
-            _graphic.transform.GetChild(0).GetComponent<Image>().DOFade(0,0.5f);
+            var graphic = _fontList[i].GetComponent<Image>();
+            graphic.DOFade(0, 0.5f);
+            graphic.transform.GetChild(0).GetComponent<Image>().DOFade(0,0.5f);
             // Cells are destroyed at 0.4 s, before the 0.5 s fade ends, and the list is emptied
             // after 0.5 s.
-            Destroy(_graphic.gameObject,0.4f);
+            Destroy(graphic.gameObject,0.4f);
             
         }
         WaitToDoSomething.Instance.WaitForTimeToDo(0.5f, () =>
@@ -311,7 +311,7 @@ public class ModificationsManager : MonoBehaviour
     public void NextLevel()
     {
         transform.GetChild(0).gameObject.SetActive(false);
-        _istime = true;
+        _isCreating = true;
         StartCoroutine(_createGem = CreateGem(_fontCount));
     }
 
@@ -324,7 +324,7 @@ public class ModificationsManager : MonoBehaviour
         {
             int badIndex = i+1;
             // Building stops once Reciprocal clears the flag partway through.
-            if(_istime){
+            if(_isCreating){
                 _curItem = Instantiate(_fontItem);
                 if (!IsLevel)
                 {
@@ -388,7 +388,7 @@ public class ModificationsManager : MonoBehaviour
         Chance(false);
         _ui.SetTime(_time);
         // On level 1 the score bar is started in failure mode.
-        if (_istime && _levelIndex == 1)
+        if (_isCreating && _levelIndex == 1)
         {
             MddificationsNorPro.Instance.SetPro(false);
         }

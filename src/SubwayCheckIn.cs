@@ -146,22 +146,22 @@ public class SubwayCheckIn : MonoBehaviour
         float time=_positive.animation.lastAnimationState.totalTime;
         SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(time,()=> 
         {
-            string name=string.Empty;
+            string handName=string.Empty;
             // Character 0 uses a differently named hand bone from characters 1 and 2.
             switch (_index)
             {
                 case 0:
-                    name = "伸手左手_0";
+                    handName = "伸手左手_0";
                     break;
                 case 1:
-                    name = "伸手左手2";
+                    handName = "伸手左手2";
                     break;
                 case 2:
-                    name = "伸手左手2";
+                    handName = "伸手左手2";
                     break;
             }
             // The coin must be the first child of the hand bone so that it moves with the hand.
-            Transform coin=_positive.transform.Find(name).GetChild(0);
+            Transform coin=_positive.transform.Find(handName).GetChild(0);
             coin.DOMove(_coinPos.position, .5f).onComplete =
             () => 
             {

@@ -18,7 +18,7 @@ public class SubwayMoney : MonoBehaviour,IDragHandler
 
     [SerializeField] private GameObject _iron;  //熨斗
 
-    private bool _isOnClick;  //点击
+    private bool _isIroning;  //是否在熨烫
 
     private int _moneyindex;  //钱变化
 
@@ -58,7 +58,7 @@ public class SubwayMoney : MonoBehaviour,IDragHandler
 
         _isMove=false;
 
-        _isOnClick=true;
+        _isIroning=true;
         // This scale is meant as a percent: 200 here and 100 below are the note's zoomed and
         // normal sizes.
         _moneyDB.transform.DOScale(200,2);  //放大钱到200%
@@ -104,7 +104,7 @@ public class SubwayMoney : MonoBehaviour,IDragHandler
                     () => { _iron.SetActive(false); };
                 _moneyDB.transform.DOScale(100,.5f);  //钱缩放到100%
                 _isMove=true;
-                _isOnClick=false;
+                _isIroning=false;
                 
                 return;
             }
@@ -120,7 +120,7 @@ public class SubwayMoney : MonoBehaviour,IDragHandler
     private void OnTriggerEnter2D(Collider2D collision)
     {
         // Overlaps are ignored while ironing, so the iron does not count as a payment.
-        if(_isOnClick)
+        if(_isIroning)
         {
             return;
         }

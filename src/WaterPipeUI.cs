@@ -17,9 +17,9 @@ public class WaterPipeUI : MonoBehaviour {
 	void Start ()
     {
         _levelDB.animation.Play("Win", 1);
-        // The listener stays attached, so each Win replayed at the end of SetLevelUI shows the
+        // The listener stays attached, so each Win replayed at the end of ShowLevelUI shows the
         // texts again.
-        _levelDB.AddDBEventListener(EventObject.COMPLETE, SetLevelUI);
+        _levelDB.AddDBEventListener(EventObject.COMPLETE, ShowLevelUI);
         MessageCenter.AddMsgListener("OnWaterPipe", OnWaterPipe);
     }
 
@@ -45,7 +45,7 @@ public class WaterPipeUI : MonoBehaviour {
         });
     }
 
-    void SetLevelUI(string type,EventObject eventObject)
+    void ShowLevelUI(string type,EventObject eventObject)
     {
         _levelUI[1].DOFade(1, 0.5f);
         _levelUI[0].DOFade(1, 0.5f).onComplete = () =>
