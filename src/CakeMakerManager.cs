@@ -48,14 +48,14 @@ public class CakeMakerManager : MonoBehaviour {
 		// The child under _hand is reactivated and its origin is recorded once the rise ends, so
 		// drag returns use the raised position.
 		_hand.GetChild(0).gameObject.SetActive(true);
-		_hand.transform.DOMoveY(-3, 0.5f).onComplete = ( ) => {
+		_hand.DOMoveY(-3, 0.5f).onComplete = ( ) => {
 			_hand.GetChild(0).GetComponent<CMFoodIngredients>().SetOriginPos();
 		};
 	}
 
 	//下压工具下降
 	public void HandDownMove( ) {
-		_hand.transform.DOMoveY(-15, 0.5f);
+		_hand.DOMoveY(-15, 0.5f);
 	}
 
 

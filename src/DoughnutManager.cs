@@ -40,7 +40,7 @@ public class DoughnutManager : MonoBehaviour
         SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(0.6f, () =>
         {
             //将所需要的颜色现实
-            _doughnut.transform.Find(colorName).GetComponent<SpriteRenderer>().DOFade(1, 2f).onComplete = () =>
+            _doughnut.Find(colorName).GetComponent<SpriteRenderer>().DOFade(1, 2f).onComplete = () =>
               {
                   _doughnutUI.SetDecorate();
               };
@@ -81,7 +81,7 @@ public class DoughnutManager : MonoBehaviour
                 else
                 {
                     // Turns off the finished doughnut's collider child before it moves away.
-                    _doughnut.transform.Find("碰撞体").gameObject.SetActive(false);
+                    _doughnut.Find("碰撞体").gameObject.SetActive(false);
                     _doughnut.DOMove(pos, 0.5f);
                     _doughnut.DOScale(0.5f, 0.5f);
                     _doughnutUI.SetColor();

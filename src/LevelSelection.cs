@@ -57,7 +57,7 @@ public class LevelSelection : MonoBehaviour
                     return;
                 }
                 Debug.Log(_btns[i]);
-                _btns[i].GetComponent<Button>().interactable = false;
+                _btns[i].interactable = false;
                 _btns[i].GetComponent<LevelBtnItem>().SetUnlock();
                 // Clicks reach OnLevelBtnClick through EventTriggerListener.
                 EventTriggerListener.Get(_btns[i].gameObject).onClick = OnLevelBtnClick;

@@ -57,11 +57,9 @@ public class ModificationsHand : MonoBehaviour {
         // once _tipsbool turns false.
         if(_tipsbool)
         {
-            Tweener one =  transform.DOScale(108, 0.3f).SetEase(_ease);
-            one.onComplete =()=>
+            transform.DOScale(108, 0.3f).SetEase(_ease).onComplete =()=>
             {
-                one = transform.DOScale(90,0.5f).SetEase(_ease);
-                one.onComplete =() =>
+                transform.DOScale(90,0.5f).SetEase(_ease).onComplete =() =>
                 {
                     SetTips();
                 };

@@ -338,16 +338,16 @@ public class ModificationsManager : MonoBehaviour
             switch (gemCount)
             {
                 case 20:
-                    _curItem.transform.SetParent(_fontParent[0].transform);
+                    _curItem.transform.SetParent(_fontParent[0]);
                     break;
                 case 24:
-                    _curItem.transform.SetParent(_fontParent[1].transform);
+                    _curItem.transform.SetParent(_fontParent[1]);
                     break;
                 case 28:
-                    _curItem.transform.SetParent(_fontParent[2].transform);
+                    _curItem.transform.SetParent(_fontParent[2]);
                     break;
                 case 32:
-                    _curItem.transform.SetParent(_fontParent[3].transform);
+                    _curItem.transform.SetParent(_fontParent[3]);
                     break;
             }
             

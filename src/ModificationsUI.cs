@@ -264,7 +264,7 @@ public class ModificationsUI : MonoBehaviour
             _levelUI.text = PlayerPrefs.GetInt("ModiLevelIndex").ToString();
         }
         else
-            _levelUI.text = (_levelindex).ToString();
+            _levelUI.text = _levelindex.ToString();
     }
 
     public void SetAgainUI()
@@ -334,7 +334,7 @@ public class ModificationsUI : MonoBehaviour
             _mark = 100;
 
         Transform teXiao = Instantiate(_teXiao2);
-        teXiao.transform.position = _pos.position;
+        teXiao.position = _pos.position;
         teXiao.DOMove(_timeUI.transform.position, 0.5f).onComplete = () =>
         {
             _timeUI.transform.DOPunchRotation(new Vector3(0, 0, 10),0.3f).onComplete = ()=> 

@@ -206,7 +206,7 @@ public class PFUI : MonoBehaviour
     public void SetTipsType(string[] types)
     {
         _tipsTypes = types;
-        _tipsUI.transform.DOLocalMoveY(400, 1).SetEase(Ease.InOutBack);
+        _tipsUI.DOLocalMoveY(400, 1).SetEase(Ease.InOutBack);
         List<string> typeList = new List<string>();
         float posx = 100;
         Image icon = null;
@@ -288,7 +288,7 @@ public class PFUI : MonoBehaviour
         _tipsIndex++;
         if (_tipsIndex >= _tipsTypes.Length)
         {
-            _tipsUI.transform.DOLocalMoveY(1000, 1).SetEase(Ease.InOutBack);
+            _tipsUI.DOLocalMoveY(1000, 1).SetEase(Ease.InOutBack);
         }
     }
 
@@ -306,7 +306,7 @@ public class PFUI : MonoBehaviour
             SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(2, () =>
              {
                  _levelTipsUI[1].gameObject.SetActive(false);
-                 level.GetComponent<Image>().DOFillAmount(0, 0.3f).OnComplete(() =>
+                 level.DOFillAmount(0, 0.3f).OnComplete(() =>
                    {
                        level.gameObject.SetActive(false);
                        PFMgr.Instance.CreateShape();

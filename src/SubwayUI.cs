@@ -107,7 +107,7 @@ public class SubwayUI : MonoBehaviour {
 		};
 
 		//环形地铁图
-		_occupation = _map.transform.GetComponentsInChildren<Button>();
+		_occupation = _map.GetComponentsInChildren<Button>();
 		//给每个按钮添加点击事件
 		for( int i = 0 ; i < _occupation.Length ; i++ ) {
 			// Each map button's LevelBtnItem.SceneName is compared directly with OccupationName.
