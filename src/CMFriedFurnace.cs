@@ -15,11 +15,11 @@ public class CMFriedFurnace : MonoBehaviour {
 	public void PlayDB( ) {
 		_friedfurnaceDB.animation.Play("Click", 1);
 		transform.GetComponentInChildren<ParticleSystem>().Play();
-		_friedfurnaceDB.AddDBEventListener("complete", OnWork);
+		_friedfurnaceDB.AddDBEventListener(EventObject.COMPLETE, OnWork);
 	}
 
 	private void OnWork( string type, DragonBones.EventObject eventObject ) {
-		_friedfurnaceDB.RemoveDBEventListener("complete", OnWork);
+		_friedfurnaceDB.RemoveDBEventListener(EventObject.COMPLETE, OnWork);
 		_friedfurnaceDB.animation.Play("Work", 1);
 		// Completion waits for the Work animation's full length.
 		SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(_friedfurnaceDB.animation.lastAnimationState.totalTime, ( ) => {

@@ -40,7 +40,7 @@ public class CMStirrer : MonoBehaviour {
 
 		_targetDB.animation.Play("BlendStep" + _targetIndex, 1);
 		// Each completion advances to the next step.
-		_targetDB.AddDBEventListener("complete", OnBlendStep);
+		_targetDB.AddDBEventListener(EventObject.COMPLETE, OnBlendStep);
 	}
 
 	//修改甜甜圈形状

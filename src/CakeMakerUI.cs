@@ -28,7 +28,7 @@ public class CakeMakerUI : MonoBehaviour {
 		_playerDB.animation.Play("Talk", 1);
 		// The listener is never removed, so each completion of any animation restarts the food
 		// step.
-		_playerDB.AddDBEventListener("complete", OnStartPutFood);
+		_playerDB.AddDBEventListener(EventObject.COMPLETE, OnStartPutFood);
 	}
 
 	//开始放食材

@@ -166,7 +166,7 @@ public class ClothingType : MonoBehaviour
         // Squash, then restore to full size: about 0.7 s in total.
         _wardrobe[type].DOScale(new Vector3(1.1f, 0.95f, 1), 0.4f).onComplete = () =>
         {
-            _wardrobe[type].DOScale(new Vector3(1f, 1f, 1), 0.3f);
+            _wardrobe[type].DOScale(Vector3.one, 0.3f);
         };
     }
 

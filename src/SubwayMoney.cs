@@ -110,7 +110,7 @@ public class SubwayMoney : MonoBehaviour,IDragHandler
             }
         }
 
-        transform.DOScale(new Vector3(1.2f,1.1f,1),.2f).onComplete=() => { transform.DOScale(new Vector3(1,1,1),.2f); };//钱点击
+        transform.DOScale(new Vector3(1.2f,1.1f,1),.2f).onComplete=() => { transform.DOScale(Vector3.one,.2f); };//钱点击
 
         // Shows the current step's animation at a frame equal to the fraction done, for example
         // 0.5 shows its halfway point.

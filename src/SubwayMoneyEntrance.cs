@@ -23,7 +23,7 @@ public class SubwayMoneyEntrance : MonoBehaviour
     public void EndDB()
     {
         // Removes the looping hint so the switch to Static is not undone by OnTips.
-        _smeDB.RemoveDBEventListener("complete", OnTips);
+        _smeDB.RemoveDBEventListener(EventObject.COMPLETE, OnTips);
 
         _smeDB.animation.Play("Static",0);
     }
@@ -34,7 +34,7 @@ public class SubwayMoneyEntrance : MonoBehaviour
     public void PlayDB()
     {
         _smeDB.animation.Play("Tips",1);
-        _smeDB.AddDBEventListener("complete",OnTips);  //添加监听
+        _smeDB.AddDBEventListener(EventObject.COMPLETE, OnTips);  //添加监听
     }
 
     /// <summary>

@@ -34,12 +34,12 @@ public class SubwayTicketCounter : MonoBehaviour, IPointerDownHandler
         Singleton<AudioManager>.Instance.PlayEffect("硬币掉落");
         _stcDB.animation.Play(DBName,1);
         // Removed in OnStart, so the hint runs once per drop.
-        _stcDB.AddDBEventListener("complete", OnStart);
+        _stcDB.AddDBEventListener(EventObject.COMPLETE, OnStart);
     }
 
     private void OnStart(string type, EventObject eventObject)
     {
-        _stcDB.RemoveDBEventListener("complete", OnStart);
+        _stcDB.RemoveDBEventListener(EventObject.COMPLETE, OnStart);
 
         CMTipHand.Instance.OnStartTips(transform.position + new Vector3(0.5f, -0.5f, 0), transform.position);
 
@@ -96,7 +96,7 @@ public class SubwayTicketCounter : MonoBehaviour, IPointerDownHandler
         // A token on its way can't be tapped again.
         stc.GetComponent<Image>().raycastTarget = false;
         // Moves to world origin, not to the middle of the screen.
-        stc.transform.DOMove(new Vector2(0, 0), 1f);  //主卡片移动到0的位置
+        stc.transform.DOMove(Vector2.zero, 1f);  //主卡片移动到0的位置
         stc.transform.DOScale(2f, 1).onComplete = () => 
         {
             transform.parent.GetComponent<SubwayUI>().PackUpMoney();
@@ -106,13 +106,13 @@ public class SubwayTicketCounter : MonoBehaviour, IPointerDownHandler
         // After two taps the dispenser is set back to its static pose once HideBoth has played.
         if (_count >= 2)
         {
-            _stcDB.AddDBEventListener("complete", OnStatic);
+            _stcDB.AddDBEventListener(EventObject.COMPLETE, OnStatic);
         }
     }
 
     private void OnStatic(string type, EventObject eventObject)
     {
-        _stcDB.RemoveDBEventListener("complete", OnStatic);
+        _stcDB.RemoveDBEventListener(EventObject.COMPLETE, OnStatic);
         _stcDB.animation.Play("Static",0);
     }
 }

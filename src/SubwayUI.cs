@@ -91,7 +91,7 @@ public class SubwayUI : MonoBehaviour {
 		_playerDB = _player[_playerIndex].GetComponentInChildren<UnityArmatureComponent>();
 		_playerDB.animation.Play("Idle", 1);
 		// The first Idle plays once; OnIdle then switches it to looping.
-		_playerDB.AddDBEventListener("complete", OnIdle);
+		_playerDB.AddDBEventListener(EventObject.COMPLETE, OnIdle);
 
 		//淡入消失
 		_mask.DOFade(0, 1).onComplete = ( ) => {
